@@ -1,0 +1,132 @@
+using System;
+using System.Runtime.Remoting.Channels.Ipc;
+using System.Runtime.Remoting;
+using System.Runtime.Remoting.Channels;
+using System.Security.Permissions;
+using System.ServiceProcess;
+using System.Management;
+
+namespace brarevel.ServiceManager
+{
+    [StrongNameIdentityPermission(SecurityAction.Demand, PublicKey="0024000004800000940000000602000000240000525341310004000001000100f997c2248ee0599af0599f1621bf234b84fb518dd378ff67444f5acad7f7bfa0100a19ab9ea42385d619fa639122f857b0f42b497cd687f65863ef7e776211c122f5b7e49bb94732251c9a4022997662fae1ff2106276db457f02f022cd251ce7168b0558ca59a249733272def908f067637b0f9c8202058ed0654f701ca65bb")]
+    public class ServiceManager : MarshalByRefObject
+    {
+        #region constants
+        const string START = "START";
+        const string STOP = "STOP";
+        const string PAUSE = "PAUSE";
+        #endregion
+
+        public ServiceManager()
+        {
+        }
+
+        public Exception ServiceAction(string currentservice, string action)
+        {
+            if (currentservice != null && action != null && this.CheckService(currentservice))
+            {
+                ServiceController asvc = new ServiceController();
+                asvc.MachineName = Environment.MachineName;
+                asvc.ServiceName = currentservice;
+                ServiceControllerStatus s = asvc.Status;
+
+                try
+                {
+                    switch (action)
+                    {
+                        case START:
+                            if (s == ServiceControllerStatus.Stopped)
+                            {
+                                asvc.Start();
+                                asvc.WaitForStatus(ServiceControllerStatus.Running);
+                            }
+                            else
+                                if (asvc.CanPauseAndContinue && s == ServiceControllerStatus.Paused)
+                                {
+                                    asvc.Continue();
+                                    asvc.WaitForStatus(ServiceControllerStatus.Running);
+                                }
+                            break;
+                        case STOP:
+                            if (s == ServiceControllerStatus.Running)
+                            {//stop only when Running
+                                asvc.Stop();
+                                asvc.WaitForStatus(ServiceControllerStatus.Stopped);
+                            }
+                            break;
+                        case PAUSE:
+                            if (asvc.CanPauseAndContinue && s == ServiceControllerStatus.Running)
+                            {
+                                asvc.Pause();
+                                asvc.WaitForStatus(ServiceControllerStatus.Paused);
+                            }
+                            break;
+                    }
+                }
+                catch (Exception xep)
+                {
+                    return xep;
+                }
+
+                asvc.Refresh();
+                return null;
+            }
+            return null;
+        }
+
+        public Exception SetServiceStartupType(string servicename, string startuptype)
+        {
+            if (this.CheckService(servicename))
+            {
+                string escapedname = servicename.Replace("\\", "\\\\").Replace("'", "\\'");
+                ManagementPath path = new ManagementPath("Win32_Service.Name='" + escapedname + "'");
+                ManagementObject svc = new ManagementObject(path);
+                try
+                {
+                    svc.InvokeMethod("ChangeStartMode", new object[] { startuptype });
+                }
+                catch (ManagementException xe1)
+                {
+                    return xe1;
+                }
+                catch (Exception xe3)
+                {
+                    return xe3;
+                }
+                finally
+                {
+                    svc.Dispose();
+                    svc = null;
+                }
+                return null;
+            }
+            return null;
+        }
+
+        bool CheckService(string service)
+        {
+            string ser = service.ToUpper();
+
+            if (ser == "MSSQLSERVER" || ser.StartsWith("MSSQL$"))
+                return true;
+            if (ser == "SQLSERVERAGENT" || ser.StartsWith("SQLAGENT$"))
+                return true;
+            if (ser == "MSDTC")
+                return true;
+            if (ser.StartsWith("MSDTSSERVER"))
+                return true;
+            if (ser.StartsWith("MSFTESQL") || ser == "MSSEARCH")
+                return true;
+            if (ser.StartsWith("REPORTSERVER"))
+                return true;
+            if (ser == "SQLBROWSER")
+                return true;
+            if (ser.StartsWith("MSOLAP") || ser == "MSSQLSERVEROLAPSERVICE")
+                return true;
+            if (ser.StartsWith("MSSQLFDLAUNCHER") || ser == "MSSQLFDLAUNCHER")
+                return true;
+
+            return false;
+        }
+    }
+}
