@@ -3,8 +3,9 @@
  * System.ServiceProcess.ServiceController throws NotImplementedException. The services
  * installed on this machine are the lines of the text file named by the environment variable
  * SERVICES_FILE, one a line: Name|Status|StartMode|CanPauseAndContinue
- * (e.g. MSSQLSERVER|Running|Auto|True). Every read reads the file and every change rewrites
- * it, so that the tray program and the service, two processes, see the same services.
+ * (e.g. MSSQLSERVER|Running|Auto|True); a line starting with # is a comment. Every read reads
+ * the file and every change rewrites it, so that the tray program and the service, two
+ * processes, see the same services.
  * Names match without regard to case, as on Windows.
  */
 namespace System.ServiceProcess
@@ -125,7 +126,7 @@ namespace System.ServiceProcess
             {
                 foreach (string line in File.ReadAllLines(path))
                 {
-                    if (line.Trim().Length > 0)
+                    if (line.Trim().Length > 0 && !line.StartsWith("#"))
                     {
                         services.Add(line.Trim().Split('|'));
                     }
@@ -151,20 +152,20 @@ namespace System.ServiceProcess
         internal static void Change(string name, int index, string value)
         {
             Find(name);
-            List<string> lines = new List<string>();
-            foreach (string[] fields in Read())
+            string path = Environment.GetEnvironmentVariable("SERVICES_FILE");
+            string[] lines = File.ReadAllLines(path);
+            for (int i = 0; i < lines.Length; i++)
             {
-                if (String.Equals(fields[0], name, StringComparison.OrdinalIgnoreCase))
+                string[] fields = lines[i].Trim().Split('|');
+                if (!lines[i].StartsWith("#") && String.Equals(fields[0], name, StringComparison.OrdinalIgnoreCase))
                 {
                     fields[index] = value;
+                    lines[i] = String.Join("|", fields);
                 }
-
-                lines.Add(String.Join("|", fields));
             }
 
             // Written beside the file, then moved over it, so that the other process never reads half a file.
-            string path = Environment.GetEnvironmentVariable("SERVICES_FILE");
-            File.WriteAllLines(path + ".new", lines.ToArray());
+            File.WriteAllLines(path + ".new", lines);
             File.Replace(path + ".new", path, null);
         }
     }

@@ -8,7 +8,6 @@ namespace SQL2005_Service_Manager
         [STAThread]
         static void Main()
         {
-            Application.EnableVisualStyles();
             Application.Run(new MainForm());
         }
     }
