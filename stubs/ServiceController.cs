@@ -126,7 +126,7 @@ namespace System.ServiceProcess
             {
                 foreach (string line in File.ReadAllLines(path))
                 {
-                    if (line.Trim().Length > 0 && !line.StartsWith("#"))
+                    if (IsService(line))
                     {
                         services.Add(line.Trim().Split('|'));
                     }
@@ -146,27 +146,43 @@ namespace System.ServiceProcess
                 }
             }
 
-            throw new InvalidOperationException("Service " + name + " was not found on this computer.");
+            throw NotInstalled(name);
         }
 
         internal static void Change(string name, int index, string value)
         {
-            Find(name);
+            bool found = false;
             string path = Environment.GetEnvironmentVariable("SERVICES_FILE");
-            string[] lines = File.ReadAllLines(path);
+            string[] lines = File.Exists(path) ? File.ReadAllLines(path) : new string[0];
             for (int i = 0; i < lines.Length; i++)
             {
                 string[] fields = lines[i].Trim().Split('|');
-                if (!lines[i].StartsWith("#") && String.Equals(fields[0], name, StringComparison.OrdinalIgnoreCase))
+                if (IsService(lines[i]) && String.Equals(fields[0], name, StringComparison.OrdinalIgnoreCase))
                 {
                     fields[index] = value;
                     lines[i] = String.Join("|", fields);
+                    found = true;
                 }
+            }
+
+            if (!found)
+            {
+                throw NotInstalled(name);
             }
 
             // Written beside the file, then moved over it, so that the other process never reads half a file.
             File.WriteAllLines(path + ".new", lines);
             File.Replace(path + ".new", path, null);
+        }
+
+        private static bool IsService(string line)
+        {
+            return line.Trim().Length > 0 && !line.StartsWith("#");
+        }
+
+        private static InvalidOperationException NotInstalled(string name)
+        {
+            return new InvalidOperationException("Service " + name + " was not found on this computer.");
         }
     }
 }

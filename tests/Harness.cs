@@ -15,12 +15,11 @@ namespace Tests
 
         static SQLServiceManager.SQLServiceManager service;
 
-        public static string WriteServices(params string[] lines)
+        public static void WriteServices(params string[] lines)
         {
             string path = Path.Combine(Path.GetTempPath(), "services-" + Guid.NewGuid().ToString("N") + ".txt");
             File.WriteAllLines(path, lines);
             Environment.SetEnvironmentVariable("SERVICES_FILE", path);
-            return path;
         }
 
         /// <summary>The services file's line for a service.</summary>
