@@ -89,10 +89,16 @@ namespace System.ServiceProcess
             this.SetStatus(ServiceControllerStatus.Running);
         }
 
-        public void WaitForStatus(ServiceControllerStatus desiredStatus)
+        public void WaitForStatus(ServiceControllerStatus desiredStatus, TimeSpan timeout)
         {
+            DateTime end = DateTime.Now + timeout;
             while (this.Status != desiredStatus)
             {
+                if (DateTime.Now > end)
+                {
+                    throw new System.ServiceProcess.TimeoutException("Time out has expired and the operation has not been completed.");
+                }
+
                 Thread.Sleep(250);
             }
         }
@@ -100,6 +106,11 @@ namespace System.ServiceProcess
         public void Refresh()
         {
             // Status is read from the file every time: there is nothing cached to clear.
+        }
+
+        public void Dispose()
+        {
+            // No handle is held: the file is opened only while it is read or written.
         }
 
         private string Field(int index)

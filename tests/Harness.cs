@@ -13,7 +13,8 @@ namespace Tests
     {
         public const string Url = "ipc://sqlservicemanager/ServiceManager.rem";
 
-        static SQLServiceManager.SQLServiceManager service;
+        static AppDomain domain;
+        static Host service;
 
         public static void WriteServices(params string[] lines)
         {
@@ -36,15 +37,28 @@ namespace Tests
             return null;
         }
 
+        /// <summary>Starts the service in an application domain of its own, as in a process of its own.</summary>
         public static void StartService()
         {
-            service = new SQLServiceManager.SQLServiceManager();
-            Invoke(service, "OnStart", new object[] { new string[0] });
+            domain = AppDomain.CreateDomain("service", null, AppDomain.CurrentDomain.SetupInformation);
+            service = (Host)domain.CreateInstanceAndUnwrap(typeof(Host).Assembly.FullName, typeof(Host).FullName);
+            service.Run("OnStart", new object[] { new string[0] });
         }
 
         public static void StopService()
         {
-            Invoke(service, "OnStop");
+            service.Run("OnStop");
+            AppDomain.Unload(domain);
+        }
+
+        class Host : MarshalByRefObject
+        {
+            SQLServiceManager.SQLServiceManager service = new SQLServiceManager.SQLServiceManager();
+
+            public void Run(string method, params object[] args)
+            {
+                Invoke(this.service, method, args);
+            }
         }
 
         /// <summary>Calls ServiceAction or SetServiceStartupType over IPC.</summary>

@@ -89,6 +89,8 @@ namespace Tests
             Assert.AreEqual("SQLSERVERAGENT|Stopped|Auto|False", Harness.Line("SQLSERVERAGENT"));
             Assert.IsNull(Harness.Call("SetServiceStartupType", "MSSQLSERVER", "Manual"));
             Assert.AreEqual("MSSQLSERVER|Running|Manual|True", Harness.Line("MSSQLSERVER"));
+            StringAssert.Contains("error 21", Harness.Call("SetServiceStartupType", "MSSQLSERVER", "Sometimes").Message);
+            Assert.AreEqual("MSSQLSERVER|Running|Manual|True", Harness.Line("MSSQLSERVER"));
         }
     }
 }

@@ -228,6 +228,11 @@ namespace Tests
             Assert.IsFalse((bool)this.Ui(delegate { return this.Field<CheckBox>("chkAutoStart").Checked; }));
             this.Ui(delegate { this.Field<CheckBox>("chkAutoStart").Checked = true; });
             Assert.AreEqual("MSSQL$SQLEXPRESS|Stopped|Auto|True", Harness.Line("MSSQL$SQLEXPRESS"));
+            this.Click("openMenuItem");
+            this.Click("sQLAgentToolStripMenuItem");
+            Assert.IsFalse((bool)this.Ui(delegate { return this.Field<CheckBox>("chkAutoStart").Checked; }));
+            Assert.AreEqual("SQLAgent$SQLEXPRESS|Stopped|Disabled|False", Harness.Line("SQLAgent$SQLEXPRESS"));
+            this.Click("sQLServerToolStripMenuItem");
             this.Ui(delegate { this.Field<CheckBox>("chkAutoStart").Checked = false; });
             Assert.AreEqual("MSSQL$SQLEXPRESS|Stopped|Manual|True", Harness.Line("MSSQL$SQLEXPRESS"));
         }

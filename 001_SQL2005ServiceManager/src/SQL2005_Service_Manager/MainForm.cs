@@ -53,6 +53,8 @@ namespace SQL2005_Service_Manager
 
 		private bool ChangingInstance;
 
+		private bool UpdatingStatus;
+
 		private bool OkToClose;
 
 		private System.Windows.Forms.Label label1;
@@ -180,7 +182,7 @@ namespace SQL2005_Service_Manager
 			
 		private void ServiceStatusTimer_Tick(object sender, System.EventArgs e)
 		{
-			if (this.currentservice != null && StartingUp == false && ChangingInstance == false && ServiceStatusWorker.IsBusy == false) {
+			if (this.currentservice != null && StartingUp == false && ChangingInstance == false && ServiceStatusWorker.IsBusy == false && ServiceActionWorker.IsBusy == false) {
 				ServiceStatusWorker.RunWorkerAsync();
 			}
 		}
@@ -198,9 +200,8 @@ namespace SQL2005_Service_Manager
 			if (currentservice != null && currentinstance != null && action != null) {
 				this.SC.ServiceName = currentservice;
 				System.ServiceProcess.ServiceControllerStatus s;
-				s = this.SC.Status;
 				try {
-					
+					s = this.SC.Status;
 					brarevel.ServiceManager.ServiceManager sm = (brarevel.ServiceManager.ServiceManager)Activator.GetObject(typeof(brarevel.ServiceManager.ServiceManager), "ipc://sqlservicemanager/ServiceManager.rem");
 					System.Exception ex = sm.ServiceAction(currentservice, action);
 					if (ex != null) {
@@ -465,7 +466,9 @@ namespace SQL2005_Service_Manager
 						}
 						UpdateButtons(s);
 						
+						UpdatingStatus = true;
 						this.chkAutoStart.Checked = (ServiceStartupIsAutomatic(this.currentservice)) ? true : false;
+						UpdatingStatus = false;
 					} catch {
 					}
 				}
@@ -599,7 +602,8 @@ namespace SQL2005_Service_Manager
 						notifyIcon.Icon = Resources._16_1_005;
 						break;
 				}
-				notifyIcon.Text = tooltip;
+				// the tray's tooltip holds at most 63 characters
+				notifyIcon.Text = (tooltip.Length > 63) ? tooltip.Substring(0, 63) : tooltip;
 				if (this.Visible || StartingUp) {
 					UpdateStatusIcon();
 				}
@@ -949,7 +953,7 @@ namespace SQL2005_Service_Manager
 
 		private void chkAutoStart_CheckedChanged(object sender, System.EventArgs e)
 		{
-			if (StartingUp == false && ChangingInstance == false) {
+			if (StartingUp == false && ChangingInstance == false && UpdatingStatus == false) {
 				if (this.chkAutoStart.CheckState == CheckState.Checked) {
 					SetServiceStartupType(currentservice, STARTUP_AUTOMATIC);
 				} else {

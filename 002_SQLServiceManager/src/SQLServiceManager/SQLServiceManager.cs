@@ -66,6 +66,7 @@ namespace SQLServiceManager
             catch (Exception ex)
             {
                 System.Diagnostics.EventLog.WriteEntry(this.ServiceName, "Error: " + ex.ToString(), System.Diagnostics.EventLogEntryType.Error);
+                throw;
             }
         }
 

@@ -29,6 +29,12 @@ namespace brarevel.ServiceManager
         private const string PAUSE = "PAUSE";
 
         /// <summary>
+        /// How long an action waits for the service to reach its new state before the wait's
+        /// TimeoutException is returned.
+        /// </summary>
+        private static readonly TimeSpan WAITTIMEOUT = TimeSpan.FromSeconds(60);
+
+        /// <summary>
         /// Initializes a new instance of the <see cref="ServiceManager"/> class.
         /// </summary>
         public ServiceManager()
@@ -49,32 +55,32 @@ namespace brarevel.ServiceManager
             {
                 if (this.CheckService(currentservice))
                 {
-                    // The controller always targets the local machine. Status is read before the
-                    // try, so only errors from the requested action come back as the return value.
+                    // The controller always targets the local machine. Errors from reading the
+                    // status and from the requested action come back as the return value.
                     System.ServiceProcess.ServiceController sc = new ServiceController();
                     sc.MachineName = Environment.MachineName;
                     sc.ServiceName = currentservice;
-                    ServiceControllerStatus currentstatus = sc.Status;
                     try
                     {
+                        ServiceControllerStatus currentstatus = sc.Status;
                         switch (action)
                         {
                             case START:
                                 // START also resumes a service. A Paused service that supports
                                 // pause and continue is continued, while Running or pending states
-                                // are left alone. WaitForStatus has no timeout here, so the call
-                                // blocks until the service reaches Running.
+                                // are left alone. WaitForStatus gives up after WAITTIMEOUT, so a
+                                // service that fails to start does not block the call forever.
                                 if (currentstatus == ServiceControllerStatus.Stopped)
                                 {
                                     sc.Start();
-                                    sc.WaitForStatus(ServiceControllerStatus.Running);
+                                    sc.WaitForStatus(ServiceControllerStatus.Running, WAITTIMEOUT);
                                 }
                                 else
                                 {
                                     if (sc.CanPauseAndContinue && currentstatus == ServiceControllerStatus.Paused)
                                     {
                                         sc.Continue();
-                                        sc.WaitForStatus(ServiceControllerStatus.Running);
+                                        sc.WaitForStatus(ServiceControllerStatus.Running, WAITTIMEOUT);
                                     }
                                 }
 
@@ -85,7 +91,7 @@ namespace brarevel.ServiceManager
                                 if (currentstatus == ServiceControllerStatus.Running)
                                 {
                                     sc.Stop();
-                                    sc.WaitForStatus(ServiceControllerStatus.Stopped);
+                                    sc.WaitForStatus(ServiceControllerStatus.Stopped, WAITTIMEOUT);
                                 }
 
                                 break;
@@ -97,7 +103,7 @@ namespace brarevel.ServiceManager
                                     if (currentstatus == ServiceControllerStatus.Running)
                                     {
                                         sc.Pause();
-                                        sc.WaitForStatus(ServiceControllerStatus.Paused);
+                                        sc.WaitForStatus(ServiceControllerStatus.Paused, WAITTIMEOUT);
                                     }
                                 }
 
@@ -106,11 +112,13 @@ namespace brarevel.ServiceManager
                     }
                     catch (Exception ex)
                     {
+                        sc.Dispose();
                         return ex;
                     }
 
                     // Refresh clears the controller's cached status after the change.
                     sc.Refresh();
+                    sc.Dispose();
                     return null;
                 }
             }
@@ -137,7 +145,12 @@ namespace brarevel.ServiceManager
                 // servicename reaches CheckService and throws there instead of being returned.
                 try
                 {
-                    mo.InvokeMethod("ChangeStartMode", new Object[] { startuptype });
+                    // A nonzero return code, such as 21 for an unknown start mode, is a failure.
+                    uint result = Convert.ToUInt32(mo.InvokeMethod("ChangeStartMode", new Object[] { startuptype }));
+                    if (result != 0)
+                    {
+                        return new Exception("Unable to change the startup type of " + servicename + " to " + startuptype + " (error " + result + ")");
+                    }
                 }
                 catch (ManagementException mex)
                 {

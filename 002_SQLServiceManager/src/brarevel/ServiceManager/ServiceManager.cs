@@ -15,6 +15,7 @@ namespace brarevel.ServiceManager
         const string START = "START";
         const string STOP = "STOP";
         const string PAUSE = "PAUSE";
+        static readonly TimeSpan WAITTIMEOUT = TimeSpan.FromSeconds(60);
         #endregion
 
         public ServiceManager()
@@ -28,47 +29,49 @@ namespace brarevel.ServiceManager
                 ServiceController asvc = new ServiceController();
                 asvc.MachineName = Environment.MachineName;
                 asvc.ServiceName = currentservice;
-                ServiceControllerStatus s = asvc.Status;
 
                 try
                 {
+                    ServiceControllerStatus s = asvc.Status;
                     switch (action)
                     {
                         case START:
                             if (s == ServiceControllerStatus.Stopped)
                             {
                                 asvc.Start();
-                                asvc.WaitForStatus(ServiceControllerStatus.Running);
+                                asvc.WaitForStatus(ServiceControllerStatus.Running, WAITTIMEOUT);
                             }
                             else
                                 if (asvc.CanPauseAndContinue && s == ServiceControllerStatus.Paused)
                                 {
                                     asvc.Continue();
-                                    asvc.WaitForStatus(ServiceControllerStatus.Running);
+                                    asvc.WaitForStatus(ServiceControllerStatus.Running, WAITTIMEOUT);
                                 }
                             break;
                         case STOP:
                             if (s == ServiceControllerStatus.Running)
                             {//stop only when Running
                                 asvc.Stop();
-                                asvc.WaitForStatus(ServiceControllerStatus.Stopped);
+                                asvc.WaitForStatus(ServiceControllerStatus.Stopped, WAITTIMEOUT);
                             }
                             break;
                         case PAUSE:
                             if (asvc.CanPauseAndContinue && s == ServiceControllerStatus.Running)
                             {
                                 asvc.Pause();
-                                asvc.WaitForStatus(ServiceControllerStatus.Paused);
+                                asvc.WaitForStatus(ServiceControllerStatus.Paused, WAITTIMEOUT);
                             }
                             break;
                     }
                 }
                 catch (Exception xep)
                 {
+                    asvc.Dispose();
                     return xep;
                 }
 
                 asvc.Refresh();
+                asvc.Dispose();
                 return null;
             }
             return null;
@@ -83,7 +86,9 @@ namespace brarevel.ServiceManager
                 ManagementObject svc = new ManagementObject(path);
                 try
                 {
-                    svc.InvokeMethod("ChangeStartMode", new object[] { startuptype });
+                    uint result = Convert.ToUInt32(svc.InvokeMethod("ChangeStartMode", new object[] { startuptype }));
+                    if (result != 0)
+                        return new Exception("Unable to change the startup type of " + servicename + " to " + startuptype + " (error " + result + ")");
                 }
                 catch (ManagementException xe1)
                 {
