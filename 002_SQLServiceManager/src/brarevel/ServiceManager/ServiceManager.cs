@@ -26,52 +26,52 @@ namespace brarevel.ServiceManager
         {
             if (currentservice != null && action != null && this.CheckService(currentservice))
             {
-                ServiceController asvc = new ServiceController();
-                asvc.MachineName = Environment.MachineName;
-                asvc.ServiceName = currentservice;
+                ServiceController sc = new ServiceController();
+                sc.MachineName = Environment.MachineName;
+                sc.ServiceName = currentservice;
 
                 try
                 {
-                    ServiceControllerStatus s = asvc.Status;
+                    ServiceControllerStatus s = sc.Status;
                     switch (action)
                     {
                         case START:
                             if (s == ServiceControllerStatus.Stopped)
                             {
-                                asvc.Start();
-                                asvc.WaitForStatus(ServiceControllerStatus.Running, WAITTIMEOUT);
+                                sc.Start();
+                                sc.WaitForStatus(ServiceControllerStatus.Running, WAITTIMEOUT);
                             }
                             else
-                                if (asvc.CanPauseAndContinue && s == ServiceControllerStatus.Paused)
+                                if (sc.CanPauseAndContinue && s == ServiceControllerStatus.Paused)
                                 {
-                                    asvc.Continue();
-                                    asvc.WaitForStatus(ServiceControllerStatus.Running, WAITTIMEOUT);
+                                    sc.Continue();
+                                    sc.WaitForStatus(ServiceControllerStatus.Running, WAITTIMEOUT);
                                 }
                             break;
                         case STOP:
                             if (s == ServiceControllerStatus.Running)
                             {//stop only when Running
-                                asvc.Stop();
-                                asvc.WaitForStatus(ServiceControllerStatus.Stopped, WAITTIMEOUT);
+                                sc.Stop();
+                                sc.WaitForStatus(ServiceControllerStatus.Stopped, WAITTIMEOUT);
                             }
                             break;
                         case PAUSE:
-                            if (asvc.CanPauseAndContinue && s == ServiceControllerStatus.Running)
+                            if (sc.CanPauseAndContinue && s == ServiceControllerStatus.Running)
                             {
-                                asvc.Pause();
-                                asvc.WaitForStatus(ServiceControllerStatus.Paused, WAITTIMEOUT);
+                                sc.Pause();
+                                sc.WaitForStatus(ServiceControllerStatus.Paused, WAITTIMEOUT);
                             }
                             break;
                     }
                 }
-                catch (Exception xep)
+                catch (Exception ex)
                 {
-                    asvc.Dispose();
-                    return xep;
+                    sc.Dispose();
+                    return ex;
                 }
 
-                asvc.Refresh();
-                asvc.Dispose();
+                sc.Refresh();
+                sc.Dispose();
                 return null;
             }
             return null;
@@ -90,13 +90,13 @@ namespace brarevel.ServiceManager
                     if (result != 0)
                         return new Exception("Unable to change the startup type of " + servicename + " to " + startuptype + " (error " + result + ")");
                 }
-                catch (ManagementException xe1)
+                catch (ManagementException mex)
                 {
-                    return xe1;
+                    return mex;
                 }
-                catch (Exception xe3)
+                catch (Exception ex)
                 {
-                    return xe3;
+                    return ex;
                 }
                 finally
                 {
