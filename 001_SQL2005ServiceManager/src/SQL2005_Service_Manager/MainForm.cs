@@ -284,7 +284,6 @@ namespace SQL2005_Service_Manager
 			if (s != null) {
 				int z = 0;
 				int indexdefault = 0; 
-				int num1 = CountStrings(s, ",");
 				string[] names = s.Split(",".ToCharArray());
 				foreach (string i in names) {
 					if (i == this.defaultinstance) {
